@@ -36,7 +36,7 @@ public class NextModeController : MonoBehaviour {
     void Update() {
         if ((int)selectedIndex == (int)NextGenerator.NextMode.NORMAL) {
             text.text = "追加ネクストあり";
-        } else if ((int)selectedIndex == (int)NextGenerator.NextMode.NO_NEXT) {
+        } else if ((int)selectedIndex == (int)NextGenerator.NextMode.EDIT_ONLY) {
             text.text = "追加ネクストなし";
         }
 

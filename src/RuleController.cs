@@ -134,7 +134,7 @@ namespace Torrivik.Game {
 		/// no new n and leaves the old one, which CreateRule ignores.
 		/// </summary>
 		private void ResetN() {
-			ClearRule.RuleEnum ruleEnum = (ClearRule.RuleEnum) selectedIndex;
+			ClearRule.RuleEnum ruleEnum = (ClearRule.RuleEnum)(int) selectedIndex;
 			if (ruleEnum == ClearRule.RuleEnum.CHAIN_GE_N || ruleEnum == ClearRule.RuleEnum.CLEAR_LINE_GE_N_AT_ONE_TIME) {
 				n = new CyclicInt(1, 20, 1);
 			} else if (ruleEnum == ClearRule.RuleEnum.CLEAR_COLOR_GE_N_AT_ONE_TIME) {
@@ -168,7 +168,7 @@ namespace Torrivik.Game {
 		public void CreateRule(FieldData fieldData) {
 			List<string> list = new List<string>();
 			list.Add(selectedIndex.ToString());
-			ClearRule.RuleEnum ruleEnum = (ClearRule.RuleEnum) selectedIndex;
+			ClearRule.RuleEnum ruleEnum = (ClearRule.RuleEnum)(int) selectedIndex;
 			if (ruleEnum == ClearRule.RuleEnum.CHAIN_GE_N || ruleEnum == ClearRule.RuleEnum.CLEAR_LINE_GE_N_AT_ONE_TIME || ruleEnum == ClearRule.RuleEnum.CLEAR_COLOR_GE_N_AT_ONE_TIME) {
 				list.Add(n.ToString());
 			} else if (ruleEnum == ClearRule.RuleEnum.CLEAR_ALL_C) {
@@ -184,7 +184,7 @@ namespace Torrivik.Game {
 			// Reset must parse the same layout that CreateRule writes, reading rules[1] only for
 			// the kinds that wrote it.
 			selectedIndex = selectedIndex.ValueOf(int.Parse(rules[0]));
-			ClearRule.RuleEnum ruleEnum = (ClearRule.RuleEnum) selectedIndex;
+			ClearRule.RuleEnum ruleEnum = (ClearRule.RuleEnum)(int) selectedIndex;
 			if (ruleEnum == ClearRule.RuleEnum.CHAIN_GE_N || ruleEnum == ClearRule.RuleEnum.CLEAR_LINE_GE_N_AT_ONE_TIME) {
 				n = new CyclicInt(1, 20, int.Parse(rules[1]));
 			} else if (ruleEnum == ClearRule.RuleEnum.CLEAR_COLOR_GE_N_AT_ONE_TIME) {

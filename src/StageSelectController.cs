@@ -122,7 +122,7 @@ public class StageSelectController : MonoBehaviour {
 		XYButton4 state = input.GetState ();
 		if (state.Button1.IsDown) {
 			GameMediator.StopAllMusic();
-			GameMediator.PlaySound ("btn_press");
+			GameMediator.PlaySound ("button_press");
 			GameData.selectedStageNumber = selected + 1;
 			Application.LoadLevel ("stage");
 			return;

@@ -272,7 +272,7 @@ namespace Torrivik.Game {
         /// <summary>
         /// Checks only the one column on the chosen side; the piece is not moved.
         /// </summary>
-        public bool IsMovable(Field field, bool isLeft) {
+        public bool IsMovable(Field field, bool isLeft = false) {
 
             bool isMovable = true;
 
