@@ -131,7 +131,8 @@ namespace UnityPlayer {
 		/// </summary>
 		private static string Label(GUIText text) {
 			Transform parent = text.transform.parent;
-			Func<string, bool> shown = name => parent != null && parent.Find(name) != null && parent.Find(name).gameObject.activeSelf;
+			Func<string, bool> shown = name => parent != null && parent.GetComponent<EditNextController>() == null
+				&& parent.Find(name) != null && parent.Find(name).gameObject.activeSelf;
 			string label = text.text.Replace("\n", " / ");
 			if (shown("Color") && parent.Find("Color").GetComponent<Block>() != null) {
 				label = "[" + parent.Find("Color").GetComponent<Block>().BlockColor + "]" + label;
@@ -174,7 +175,7 @@ namespace UnityPlayer {
 					continue;
 				}
 				string screen = player.Screen();
-				if (screen != last) {
+				if (screen != last && screen != string.Empty) {
 					Console.WriteLine("----");
 					Console.Write(screen);
 					last = screen;

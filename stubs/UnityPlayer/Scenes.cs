@@ -168,7 +168,7 @@ namespace UnityPlayer {
 
 		private static void BuildKeyConfig() {
 			Make("UserInputHolder", null, 0, 0, typeof(UserInputHolder));
-			Transform keyConfig = Make("KeyConfig", null, 0, 0, typeof(KeyConfigController));
+			Transform keyConfig = Make("KeyConfig", null, 0, 0);
 			for (int i = 1; i <= 4; i++) {
 				Make("Button" + i, keyConfig, 0, 0, typeof(GUIText));
 			}
@@ -176,6 +176,8 @@ namespace UnityPlayer {
 			hint.guiText.text = "パッドのボタンを押してください";
 			hint.gameObject.SetActive(false);
 			Make("Menu", keyConfig, 0, 0, typeof(Menu));
+			// Added last, so the menu's Update comes first and does not also take the key that ends the wait.
+			keyConfig.gameObject.AddComponent<KeyConfigController>();
 		}
 
 		/// <summary>

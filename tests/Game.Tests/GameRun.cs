@@ -35,6 +35,16 @@ namespace Torrivik.Game.Tests {
 		}
 
 		/// <summary>
+		/// Quits and starts again in the same folder, as a user's next start.
+		/// </summary>
+		public void Restart() {
+			PlayerLoop.Reset();
+			GameMediator.StopAllMusic();
+			Player.Boot();
+			Player.Step("-", 2);
+		}
+
+		/// <summary>
 		/// One press: the keys for a frame, then a frame with nothing held.
 		/// </summary>
 		public void Press(string keys) {
