@@ -104,7 +104,7 @@ namespace UnityPlayer {
 				(int, int) at = ((int)Math.Floor(p.x + 0.5f), (int)Math.Floor(p.y + 0.5f));
 				char under;
 				if (go.GetComponent<FieldCursor>() != null || go.GetComponent<ToolCursor>() != null) {
-					cells[at] = cells.TryGetValue(at, out under) ? char.ToLower(under) : '@';
+					cells[at] = cells.TryGetValue(at, out under) && char.IsUpper(under) ? char.ToLower(under) : '@';
 				} else if (go.GetComponent<DirectionCursor>() != null && go.transform.parent.GetComponent<EditNextController>() != null) {
 					cells[at] = go.name == "TriangleUp" ? '^' : 'v';
 				} else if (go.name == "Cursor" && go.transform.parent.GetComponent<EditNextController>() != null) {
@@ -134,7 +134,7 @@ namespace UnityPlayer {
 			Func<string, bool> shown = name => parent != null && parent.GetComponent<EditNextController>() == null
 				&& parent.Find(name) != null && parent.Find(name).gameObject.activeSelf;
 			string label = text.text.Replace("\n", " / ");
-			if (shown("Color") && parent.Find("Color").GetComponent<Block>() != null) {
+			if (shown("Color") && parent.Find("Color").GetComponent<Block>().BlockColor != Block.Color.NULL) {
 				label = "[" + parent.Find("Color").GetComponent<Block>().BlockColor + "]" + label;
 			}
 			label = (shown("TriangleLeft") ? "< " : "") + label + (shown("TriangleRight") ? " >" : "") + (shown("TriangleUp") ? " ^" : "") + (shown("TriangleDown") ? " v" : "");

@@ -129,22 +129,22 @@ namespace UnityPlayer {
 			MakeMarks(preview);
 
 			Transform edit = Make("Edit", root, 0, 0, typeof(StageEditController));
-			Transform tool = Make("Tool", edit, 0, -2, typeof(ToolController));
-			Transform item = Make("Item", tool, 0, -2);
+			Transform tool = Make("Tool", edit, 0, -3, typeof(ToolController));
+			Transform item = Make("Item", tool, 0, -3);
 			string[] names = { "Blue", "Green", "Purple", "Orange", "Red", "SkyBlue", "Yellow", "Transparent", "Del" };
 			Block.Color[] colors = { Block.Color.BLUE, Block.Color.GREEN, Block.Color.PURPLE, Block.Color.ORANGE, Block.Color.RED, Block.Color.SKYBLUE, Block.Color.YELLOW, Block.Color.TRANSPARENT, Block.Color.NULL };
 			for (int i = 0; i < names.Length; i++) {
-				Make(names[i], item, 1 + i, -2, typeof(ToolBlock), typeof(Renderer)).GetComponent<ToolBlock>().color = colors[i];
+				Make(names[i], item, 1 + i, -3, typeof(ToolBlock), typeof(Renderer)).GetComponent<ToolBlock>().color = colors[i];
 			}
-			Make("Cursor", tool, 1, -2, typeof(ToolCursor));
+			Make("Cursor", tool, 1, -3, typeof(ToolCursor));
 			Transform field = Make("Field", edit, 0, 0, typeof(Field), typeof(EditFieldController));
 			field.GetComponent<Field>().blockPf = blockPf;
 			Make("Cursor", field, 0, 0, typeof(FieldCursor));
-			Transform next = Make("Next", edit, 13, 17, typeof(EditNextController));
-			Make("Generator", next, 13, 17, typeof(NextGenerator)).GetComponent<NextGenerator>().tetriminoPfs = tetriminoPfs;
-			Make("Cursor", next, 12, 17);
-			Make("TriangleUp", next, 14, 19, typeof(DirectionCursor), typeof(MeshFilter), typeof(Renderer));
-			Make("TriangleDown", next, 14, -7, typeof(DirectionCursor), typeof(MeshFilter), typeof(Renderer));
+			Transform next = Make("Next", edit, 13, 20, typeof(EditNextController));
+			Make("Generator", next, 13, 20, typeof(NextGenerator)).GetComponent<NextGenerator>().tetriminoPfs = tetriminoPfs;
+			Make("Cursor", next, 12, 20);
+			Make("TriangleUp", next, 14, 21, typeof(DirectionCursor), typeof(MeshFilter), typeof(Renderer));
+			Make("TriangleDown", next, 14, -5, typeof(DirectionCursor), typeof(MeshFilter), typeof(Renderer));
 			Transform operation = Make("Operation", edit, 0, 0, typeof(EditOperationController));
 			Transform buttons = Make("Item", operation, 0, 0);
 			foreach (string name in new[] { "Preview", "Next", "Save", "Load", "Back" }) {
@@ -187,10 +187,10 @@ namespace UnityPlayer {
 			Field field = Make("Field", parent, 0, 0, typeof(Field), controller).GetComponent<Field>();
 			field.tetriminoIdSequence = sequence;
 			field.blockPf = blockPf;
-			Transform next = Make("Next", field.transform, 13, 17, typeof(NextController));
+			Transform next = Make("Next", field.transform, 13, 20, typeof(NextController));
 			next.GetComponent<NextController>().tetriminoIdSequence = sequence;
-			Make("Generator", next, 13, 17, typeof(NextGenerator)).GetComponent<NextGenerator>().tetriminoPfs = tetriminoPfs;
-			Make("Hold", parent, -6, 17);
+			Make("Generator", next, 13, 20, typeof(NextGenerator)).GetComponent<NextGenerator>().tetriminoPfs = tetriminoPfs;
+			Make("Hold", parent, -6, 20);
 			return field;
 		}
 
