@@ -8,18 +8,8 @@ namespace Torrivik.Game {
 	/// </summary>
 	public static class BlockColorUtil {
 
-		public static readonly IDictionary<string, Block.Color> STR_TO_COLOR = new Dictionary<string, Block.Color> {
-			{"NULL", Block.Color.NULL},
-			{"TRANSPARENT", Block.Color.TRANSPARENT},
-			{"GHOST", Block.Color.GHOST},
-			{"BLUE", Block.Color.BLUE},
-			{"GREEN", Block.Color.GREEN},
-			{"ORANGE", Block.Color.ORANGE},
-			{"PURPLE", Block.Color.PURPLE},
-			{"RED", Block.Color.RED},
-			{"SKYBLUE", Block.Color.SKYBLUE},
-			{"YELLOW", Block.Color.YELLOW}
-		};
+		public static readonly IDictionary<string, Block.Color> STR_TO_COLOR =
+			System.Enum.GetValues(typeof(Block.Color)).Cast<Block.Color>().ToDictionary(color => color.ToString());
 
 		/// <summary>
 		/// The reverse of STR_TO_COLOR, so a written name always reads back.
