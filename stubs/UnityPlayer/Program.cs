@@ -80,8 +80,7 @@ namespace UnityPlayer {
 			}
 			Dictionary<(int, int), char> cells = new Dictionary<(int, int), char>();
 			foreach (GameObject go in live) {
-				Vector3 p = go.transform.position;
-				(int, int) at = ((int)Math.Floor(p.x + 0.5f), (int)Math.Floor(p.y + 0.5f));
+				(int, int) at = Cell(go);
 				Block block = go.GetComponent<Block>();
 				ToolBlock tool = go.GetComponent<ToolBlock>();
 				Field field = go.GetComponent<Field>();
@@ -100,8 +99,7 @@ namespace UnityPlayer {
 				}
 			}
 			foreach (GameObject go in live) {
-				Vector3 p = go.transform.position;
-				(int, int) at = ((int)Math.Floor(p.x + 0.5f), (int)Math.Floor(p.y + 0.5f));
+				(int, int) at = Cell(go);
 				char under;
 				if (go.GetComponent<FieldCursor>() != null || go.GetComponent<ToolCursor>() != null) {
 					cells[at] = cells.TryGetValue(at, out under) && char.IsUpper(under) ? char.ToLower(under) : '@';
@@ -123,6 +121,14 @@ namespace UnityPlayer {
 				}
 			}
 			return sb.ToString();
+		}
+
+		/// <summary>
+		/// The grid cell of an object's world position; a piece in the next queue sits half a row off.
+		/// </summary>
+		private static (int, int) Cell(GameObject go) {
+			Vector3 p = go.transform.position;
+			return ((int)Math.Floor(p.x + 0.5f), (int)Math.Floor(p.y + 0.5f));
 		}
 
 		/// <summary>
