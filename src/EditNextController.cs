@@ -121,28 +121,7 @@ public class EditNextController : MonoBehaviour {
             if (nexts.Count == cursorIndex) {
                 nexts.Add(null);
             }
-            if (nexts[cursorIndex] == null) {
-                tetriminoTypeIndex = 0;
-                colorIndex = 0;
-            } else {
-                int i = 0;
-                Tetrimino next = nexts[cursorIndex];
-                foreach(Tetrimino.Type type in tetriminoTypes) {
-                    if (type == next.TetriminoType) {
-                        tetriminoTypeIndex = i;
-                        break;
-                    }
-                    i++;
-                }
-                int j = 0;
-                foreach(Block.Color color in colors) {
-                    if (color == next.GetColor()) {
-                        colorIndex = j;
-                        break;
-                    }
-                    j++;
-                }
-            }
+            LoadIndices();
         }
         ResetDisplay();
         if (nexts[cursorIndex] == null) {
@@ -160,6 +139,34 @@ public class EditNextController : MonoBehaviour {
                 colorIndex = 0;
             }
             nexts[cursorIndex].SetColor(colors[colorIndex]);
+        }
+    }
+
+    /// <summary>
+    /// Loads the type and colour indices of the slot under the cursor.
+    /// </summary>
+    private void LoadIndices() {
+        if (nexts[cursorIndex] == null) {
+            tetriminoTypeIndex = 0;
+            colorIndex = 0;
+        } else {
+            int i = 0;
+            Tetrimino next = nexts[cursorIndex];
+            foreach(Tetrimino.Type type in tetriminoTypes) {
+                if (type == next.TetriminoType) {
+                    tetriminoTypeIndex = i;
+                    break;
+                }
+                i++;
+            }
+            int j = 0;
+            foreach(Block.Color color in colors) {
+                if (color == next.GetColor()) {
+                    colorIndex = j;
+                    break;
+                }
+                j++;
+            }
         }
     }
 
@@ -298,6 +305,7 @@ public class EditNextController : MonoBehaviour {
         if(nexts.Count == 0) {
             nexts.Add(null);
         }
+        LoadIndices();
         ResetDisplay();
     }
 

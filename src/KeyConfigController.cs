@@ -109,9 +109,18 @@ public class KeyConfigController : MonoBehaviour {
 			Application.LoadLevel("title");
 		});
 
-		// This is the same instance stored in GameData, not a copy, so edits take effect before
-		// "確定". "キャンセル" does not undo them.
-		keyConfig = GameData.KeyConfigs ["GamePad0"];
+		XYButton4Config saved = GameData.KeyConfigs ["GamePad0"];
+		keyConfig = new XYButton4Config {
+			AxisPlay = saved.AxisPlay,
+			Up = saved.Up,
+			Left = saved.Left,
+			Down = saved.Down,
+			Right = saved.Right,
+			Button1 = (int[])saved.Button1.Clone (),
+			Button2 = (int[])saved.Button2.Clone (),
+			Button3 = (int[])saved.Button3.Clone (),
+			Button4 = (int[])saved.Button4.Clone ()
+		};
 
 		btnMenu.SetSe ("move", "menu_move");
 		btnMenu.SetSe ("select", "button_press");

@@ -32,7 +32,8 @@ namespace Torrivik.Game.Tests {
 
 		/// <summary>
 		/// Saved to slot 1, the editor left and reopened empty, slot 1 loaded: saving it again to
-		/// slot 2 writes the same field, next queue, rule and modes.
+		/// slot 2 writes the same field, next queue, rule and modes, and the loaded O is the type
+		/// that X on its slot goes on from.
 		/// </summary>
 		[Fact]
 		public void EditedStageSavedThenLoadedBackEqual() {
@@ -53,6 +54,9 @@ namespace Torrivik.Game.Tests {
 				Assert.Contains("[Chain]\n0\n[Rule]\n2,1\n", saved);
 				Assert.Contains("EDIT_ONLY\nO:YELLOW\n", saved);
 				Assert.Equal(saved, File.ReadAllText(Path.Combine(run.Folder, "data", "2.txt")));
+
+				Keys(run, "LeftArrow X X");
+				Assert.Contains("|> GG\n|          | GG\n", run.Screen);
 			}
 		}
 

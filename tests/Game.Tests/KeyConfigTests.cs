@@ -35,5 +35,30 @@ namespace Torrivik.Game.Tests {
 				Assert.Contains("scene: stage_select", run.Output);
 			}
 		}
+
+		/// <summary>
+		/// 決定/右回転 rebound to pad button 7, then キャンセル: in the title pad button 7 does not
+		/// choose, and pad button 0 still does.
+		/// </summary>
+		[Fact]
+		public void CancelledRebindIsUndone() {
+			using (GameRun run = new GameRun()) {
+				run.Press("UpArrow");
+				run.Press("UpArrow");
+				run.Press("X");
+				run.Press("X");
+				run.Wait(10);
+				run.Press("Joystick1Button7");
+				for (int i = 0; i < 5; i++) {
+					run.Press("DownArrow");
+				}
+				run.Press("X");
+
+				run.Press("Joystick1Button7");
+				Assert.DoesNotContain("scene: stage_select", run.Output);
+				run.Press("Joystick1Button0");
+				Assert.Contains("scene: stage_select", run.Output);
+			}
+		}
 	}
 }
