@@ -33,8 +33,8 @@ namespace Torrivik.Game {
 		};
 
 		/// <summary>
-		/// Blocks with the same id belong to one piece or mass; the frame uses -1. Public so that
-		/// a copied block keeps it.
+		/// Blocks with the same id belong to one piece or mass; the frame uses -1. Public because
+		/// Field and EditFieldController write it directly.
 		/// </summary>
 		public int tetriminoId;
 		public int TetriminoId {
@@ -55,7 +55,6 @@ namespace Torrivik.Game {
 			set {
 				blockColor = value;
 				renderer.material.color = MATERIAL_COLORS[value];
-				renderer.enabled = value != Color.NULL;
 			}
 		}
 

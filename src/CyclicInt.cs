@@ -19,7 +19,7 @@ namespace Torrivik.Game {
 		}
 
 		/// <summary>
-		/// value is wrapped into the range, so -1 gives max.
+		/// value is wrapped into the range, so min - 1 gives max and max + 1 gives min.
 		/// </summary>
 		public CyclicInt(int min, int max, int value) {
 			this.min = min;
@@ -51,15 +51,11 @@ namespace Torrivik.Game {
 		}
 
 		public static CyclicInt operator --(CyclicInt c) {
-			return c - 1;
+			return new CyclicInt(c.min, c.max, Wrap(c.min, c.max, (long) c.value - 1));
 		}
 
 		public static CyclicInt operator +(CyclicInt c, int n) {
 			return new CyclicInt(c.min, c.max, Wrap(c.min, c.max, (long) c.value + n));
-		}
-
-		public static CyclicInt operator -(CyclicInt c, int n) {
-			return new CyclicInt(c.min, c.max, Wrap(c.min, c.max, (long) c.value - n));
 		}
 
 		public static implicit operator int(CyclicInt c) {

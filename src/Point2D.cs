@@ -27,9 +27,5 @@ namespace Torrivik.Game {
 		public override int GetHashCode() {
 			return x * 31 + y;
 		}
-
-		public override string ToString() {
-			return "(" + x + ", " + y + ")";
-		}
 	}
 }

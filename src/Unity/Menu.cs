@@ -30,7 +30,15 @@ namespace Torrivik.Game.Unity {
 		private string moveSe;
 		private string selectSe;
 
-		public bool IsInputEnabled { get; set; } = true;
+		private bool isInputEnabled = true;
+		public bool IsInputEnabled {
+			get {
+				return isInputEnabled;
+			}
+			set {
+				isInputEnabled = value;
+			}
+		}
 
 		/// <summary>
 		/// Puts a child object named after the text at (x, y), with a GUIText showing the text.

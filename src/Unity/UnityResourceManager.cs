@@ -3,8 +3,8 @@ using UnityEngine;
 
 namespace Torrivik.Game.Unity {
 	/// <summary>
-	/// Loads resources of one type once and keeps them by a short name, so callers can play a
-	/// sound by name without its folder.
+	/// Loads resources of one type and keeps them by a short name, so callers can play a sound by
+	/// name without its folder. Each Load reads the resource again and replaces what was kept.
 	/// </summary>
 	public static class UnityResourceManager<T> where T : UnityEngine.Object {
 

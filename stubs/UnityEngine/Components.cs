@@ -70,11 +70,8 @@ namespace UnityEngine {
 
 		public Material[] materials { get; set; }
 
-		public bool enabled { get; set; }
-
 		public Renderer() {
 			materials = new Material[] { new Material() };
-			enabled = true;
 		}
 
 		public Material material {
@@ -85,7 +82,6 @@ namespace UnityEngine {
 		internal override void CopyFrom(Component original, Func<object, object> remap) {
 			Renderer o = (Renderer)original;
 			materials = Array.ConvertAll(o.materials, m => new Material(m));
-			enabled = o.enabled;
 		}
 	}
 

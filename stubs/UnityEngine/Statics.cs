@@ -57,10 +57,6 @@ namespace UnityEngine {
 		public static float deltaTime {
 			get { return PlayerLoop.DeltaTime; }
 		}
-
-		public static float time {
-			get { return PlayerLoop.time; }
-		}
 	}
 
 	/// <summary>
@@ -172,10 +168,6 @@ namespace UnityEngine {
 		}
 
 		public static int Min(int a, int b) {
-			return Math.Min(a, b);
-		}
-
-		public static float Min(float a, float b) {
 			return Math.Min(a, b);
 		}
 

@@ -82,8 +82,6 @@ namespace UnityEngine {
 
 	public enum FontStyle {
 		Normal,
-		Bold,
-		Italic,
-		BoldAndItalic
+		Bold
 	}
 }

@@ -3,6 +3,7 @@
 // prints the screen as text. Tests drive the same calls.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using Torrivik.Game;
@@ -12,7 +13,7 @@ namespace UnityPlayer {
 
 	/// <summary>
 	/// Runs the game. Each input line is `KEYS [FRAMES]`: KEYS is `-` for nothing held, or KeyCode
-	/// names joined by `+`, held for FRAMES frames (default 1).
+	/// names and axis values (`Vertical=-1`) joined by `+`, held for FRAMES frames (default 1).
 	/// </summary>
 	public class Player {
 
@@ -21,6 +22,11 @@ namespace UnityPlayer {
 			{ Block.Color.RED, 'R' }, { Block.Color.SKYBLUE, 'S' }, { Block.Color.YELLOW, 'Y' }, { Block.Color.TRANSPARENT, '#' },
 			{ Block.Color.GHOST, '+' }, { Block.Color.NULL, 'x' },
 		};
+
+		/// <summary>
+		/// The pad's stick, read by the game's AxisHButton and AxisVButton.
+		/// </summary>
+		private static readonly string[] AXES = { "Horizontal", "Vertical" };
 
 		public Player() {
 			Scenes.MakePrefabs();
@@ -36,14 +42,34 @@ namespace UnityPlayer {
 		}
 
 		/// <summary>
-		/// Holds the keys for that many frames; stops early when the game quits.
+		/// Holds the keys and axes for that many frames; stops early when the game quits. An axis
+		/// that keys leaves out is 0.
 		/// </summary>
 		public void Step(string keys, int frames = 1) {
-			KeyCode[] held = keys == "-" ? new KeyCode[0] : keys.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+			string[] tokens = keys == "-" ? new string[0] : keys.Split('+');
+			KeyCode[] held = tokens.Where(k => !k.Contains("=")).Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+			float[] values = new float[AXES.Length];
+			foreach (string[] axis in tokens.Where(k => k.Contains("=")).Select(k => k.Split('='))) {
+				values[Array.FindIndex(AXES, a => a.Equals(axis[0], StringComparison.OrdinalIgnoreCase))] = float.Parse(axis[1], CultureInfo.InvariantCulture);
+			}
 			for (int i = 0; i < frames && !PlayerLoop.QuitRequested; i++) {
 				Input.SetKeys(held);
+				for (int a = 0; a < AXES.Length; a++) {
+					Input.SetAxis(AXES[a], values[a]);
+				}
 				PlayerLoop.Frame();
 			}
+		}
+
+		/// <summary>
+		/// A KeyCode name, or an axis set to a number: Vertical=-1.
+		/// </summary>
+		private static bool IsToken(string token) {
+			float value;
+			string[] axis = token.Split('=');
+			return axis.Length == 2 ? AXES.Contains(axis[0], StringComparer.OrdinalIgnoreCase)
+				&& float.TryParse(axis[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value)
+				: Enum.GetNames(typeof(KeyCode)).Contains(token, StringComparer.OrdinalIgnoreCase);
 		}
 
 		/// <summary>
@@ -55,7 +81,7 @@ namespace UnityPlayer {
 			if (parts.Length == 0 || parts.Length > 2 || parts.Length == 2 && (!int.TryParse(parts[1], out frames) || frames < 1)) {
 				return false;
 			}
-			if (parts[0] != "-" && !parts[0].Split('+').All(k => Enum.GetNames(typeof(KeyCode)).Contains(k, StringComparer.OrdinalIgnoreCase))) {
+			if (parts[0] != "-" && !parts[0].Split('+').All(IsToken)) {
 				return false;
 			}
 			Step(parts[0], frames);
@@ -79,7 +105,8 @@ namespace UnityPlayer {
 				sb.AppendLine(string.Join("  ", buttons.Select(b => b.Selected ? "[" + b.name + "]" : b.name)));
 			}
 			Dictionary<(int, int), char> cells = new Dictionary<(int, int), char>();
-			foreach (GameObject go in live) {
+			// Far to near, so the nearer block wins a shared cell: the piece over its ghost.
+			foreach (GameObject go in live.OrderByDescending(go => go.transform.position.z)) {
 				(int, int) at = Cell(go);
 				Block block = go.GetComponent<Block>();
 				ToolBlock tool = go.GetComponent<ToolBlock>();
@@ -177,7 +204,7 @@ namespace UnityPlayer {
 					continue;
 				}
 				if (!player.Run(line)) {
-					Console.WriteLine("? " + line + "  (KEYS [FRAMES], e.g. X, DownArrow+X 10, - 60)");
+					Console.WriteLine("? " + line + "  (KEYS [FRAMES], e.g. X, DownArrow+X 10, Vertical=-1, - 60)");
 					continue;
 				}
 				string screen = player.Screen();

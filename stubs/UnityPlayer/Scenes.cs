@@ -134,7 +134,7 @@ namespace UnityPlayer {
 			string[] names = { "Blue", "Green", "Purple", "Orange", "Red", "SkyBlue", "Yellow", "Transparent", "Del" };
 			Block.Color[] colors = { Block.Color.BLUE, Block.Color.GREEN, Block.Color.PURPLE, Block.Color.ORANGE, Block.Color.RED, Block.Color.SKYBLUE, Block.Color.YELLOW, Block.Color.TRANSPARENT, Block.Color.NULL };
 			for (int i = 0; i < names.Length; i++) {
-				Make(names[i], item, 1 + i, -3, typeof(ToolBlock), typeof(Renderer)).GetComponent<ToolBlock>().color = colors[i];
+				Make(names[i], item, 1 + i, -3, typeof(ToolBlock)).GetComponent<ToolBlock>().color = colors[i];
 			}
 			Make("Cursor", tool, 1, -3, typeof(ToolCursor));
 			Transform field = Make("Field", edit, 0, 0, typeof(Field), typeof(EditFieldController));
@@ -142,9 +142,9 @@ namespace UnityPlayer {
 			Make("Cursor", field, 0, 0, typeof(FieldCursor));
 			Transform next = Make("Next", edit, 13, 20, typeof(EditNextController));
 			Make("Generator", next, 13, 20, typeof(NextGenerator)).GetComponent<NextGenerator>().tetriminoPfs = tetriminoPfs;
-			Make("Cursor", next, 12, 20);
-			Make("TriangleUp", next, 14, 21, typeof(DirectionCursor), typeof(MeshFilter), typeof(Renderer));
-			Make("TriangleDown", next, 14, -5, typeof(DirectionCursor), typeof(MeshFilter), typeof(Renderer));
+			Make("Cursor", next, 12, 20).gameObject.SetActive(false);
+			Make("TriangleUp", next, 14, 21, typeof(DirectionCursor), typeof(MeshFilter), typeof(Renderer)).gameObject.SetActive(false);
+			Make("TriangleDown", next, 14, -5, typeof(DirectionCursor), typeof(MeshFilter), typeof(Renderer)).gameObject.SetActive(false);
 			Transform operation = Make("Operation", edit, 0, 0, typeof(EditOperationController));
 			Transform buttons = Make("Item", operation, 0, 0);
 			foreach (string name in new[] { "Preview", "Next", "Save", "Load", "Back" }) {
