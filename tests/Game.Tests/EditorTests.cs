@@ -6,26 +6,17 @@ namespace Torrivik.Game.Tests {
 	public class EditorTests {
 
 		/// <summary>
-		/// Presses the keys one after another, each released before the next.
-		/// </summary>
-		private static void Keys(GameRun run, string keys) {
-			foreach (string key in keys.Split(' ')) {
-				run.Press(key);
-			}
-		}
-
-		/// <summary>
 		/// From the title: blue blocks on row 1 (all but columns 5 and 6) and at (1, 2), an O in the
 		/// next queue, the rule "1 line or more at once", no same-colour linking and no added nexts.
 		/// Ends on the operation row.
 		/// </summary>
 		private static void MakeStage(GameRun run) {
-			Keys(run, "DownArrow DownArrow X");
+			run.Press("DownArrow DownArrow X");
 			run.Wait(3);
-			Keys(run, "X UpArrow X DownArrow X RightArrow X RightArrow X RightArrow X RightArrow RightArrow");
-			Keys(run, "RightArrow X RightArrow X RightArrow X RightArrow X Z");
-			Keys(run, "UpArrow RightArrow X X X X X Z");
-			Keys(run, "DownArrow DownArrow RightArrow RightArrow DownArrow LeftArrow DownArrow RightArrow DownArrow");
+			run.Press("X UpArrow X DownArrow X RightArrow X RightArrow X RightArrow X RightArrow RightArrow");
+			run.Press("RightArrow X RightArrow X RightArrow X RightArrow X Z");
+			run.Press("UpArrow RightArrow X X X X X Z");
+			run.Press("DownArrow DownArrow RightArrow RightArrow DownArrow LeftArrow DownArrow RightArrow DownArrow");
 			Assert.Contains("|BBBB  BBBB|", run.Screen);
 			Assert.Contains("1ライン以上一度に消すべし", run.Screen);
 		}
@@ -39,23 +30,23 @@ namespace Torrivik.Game.Tests {
 		public void EditedStageSavedThenLoadedBackEqual() {
 			using (GameRun run = new GameRun()) {
 				MakeStage(run);
-				Keys(run, "RightArrow X X RightArrow RightArrow X");
+				run.Press("RightArrow X X RightArrow RightArrow X");
 				run.Wait(3);
-				Keys(run, "DownArrow DownArrow X");
+				run.Press("DownArrow DownArrow X");
 				run.Wait(3);
 				Assert.DoesNotContain("BBBB", run.Screen);
 
-				Keys(run, "UpArrow RightArrow RightArrow RightArrow X X");
+				run.Press("UpArrow RightArrow RightArrow RightArrow X X");
 				run.Wait(1);
 				Assert.Contains("|BBBB  BBBB|", run.Screen);
-				Keys(run, "LeftArrow X DownArrow X");
+				run.Press("LeftArrow X DownArrow X");
 
 				string saved = File.ReadAllText(Path.Combine(run.Folder, "data", "1.txt"));
 				Assert.Contains("[Chain]\n0\n[Rule]\n2,1\n", saved);
 				Assert.Contains("EDIT_ONLY\nO:YELLOW\n", saved);
 				Assert.Equal(saved, File.ReadAllText(Path.Combine(run.Folder, "data", "2.txt")));
 
-				Keys(run, "LeftArrow X X");
+				run.Press("LeftArrow X X");
 				Assert.Contains("|> GG\n|          | GG\n", run.Screen);
 			}
 		}
@@ -68,7 +59,7 @@ namespace Torrivik.Game.Tests {
 		public void EditedStageClearedInTestPlayUnderItsRule() {
 			using (GameRun run = new GameRun()) {
 				MakeStage(run);
-				Keys(run, "LeftArrow X");
+				run.Press("LeftArrow X");
 				run.Wait(150);
 				run.Press("UpArrow");
 				run.Wait(300);
@@ -78,7 +69,7 @@ namespace Torrivik.Game.Tests {
 				Assert.EndsWith("|B   YY    |\n+----------+\n", run.Screen);
 				Assert.DoesNotMatch(@"\| +[A-Z]", run.Screen);
 
-				Keys(run, "DownArrow X");
+				run.Press("DownArrow X");
 				Assert.Contains("|B         |\n|BBBB  BBBB|", run.Screen);
 				Assert.Contains("[Preview]", run.Screen);
 			}

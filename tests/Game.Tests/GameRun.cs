@@ -4,6 +4,7 @@ using System.IO;
 using Torrivik.Game;
 using UnityEngine;
 using UnityPlayer;
+using Xunit;
 
 namespace Torrivik.Game.Tests {
 
@@ -45,11 +46,14 @@ namespace Torrivik.Game.Tests {
 		}
 
 		/// <summary>
-		/// One press: the keys for a frame, then a frame with nothing held.
+		/// A press for each space-separated entry: its keys for a frame, then a frame with nothing
+		/// held.
 		/// </summary>
 		public void Press(string keys) {
-			Player.Step(keys);
-			Player.Step("-");
+			foreach (string key in keys.Split(' ')) {
+				Player.Step(key);
+				Player.Step("-");
+			}
 		}
 
 		public void Wait(int frames) {
@@ -60,10 +64,17 @@ namespace Torrivik.Game.Tests {
 			get { return Player.Screen(); }
 		}
 
+		/// <summary>
+		/// Fails the test when a script threw, then cleans up all the same.
+		/// </summary>
 		public void Dispose() {
-			PlayerLoop.Reset();
-			PlayerLoop.Output = Console.WriteLine;
-			Directory.Delete(Folder, true);
+			try {
+				Assert.Empty(PlayerLoop.Exceptions);
+			} finally {
+				PlayerLoop.Reset();
+				PlayerLoop.Output = Console.WriteLine;
+				Directory.Delete(Folder, true);
+			}
 		}
 	}
 }

@@ -9,7 +9,8 @@ namespace Torrivik.Game.Tests {
 	public class TitleTests {
 
 		/// <summary>
-		/// A first start writes both files with their defaults; the next start reads them back.
+		/// A first start writes both files with their defaults; the next start reads them back, and
+		/// Z leaves the stage select for the title.
 		/// </summary>
 		[Fact]
 		public void BootWritesDefaultsThenReadsThemBack() {
@@ -27,6 +28,9 @@ namespace Torrivik.Game.Tests {
 				Assert.Contains("01*", run.Screen);
 				Assert.Contains("08", run.Screen);
 				Assert.DoesNotContain("09", run.Screen);
+
+				run.Press("Z");
+				Assert.Equal("scene: title", run.Output.Last(line => line.StartsWith("scene: ")));
 			}
 		}
 
