@@ -51,7 +51,7 @@ namespace Torrivik.Game {
 		}
 
 		public static CyclicInt operator --(CyclicInt c) {
-			return new CyclicInt(c.min, c.max, Wrap(c.min, c.max, (long) c.value - 1));
+			return c + -1;
 		}
 
 		public static CyclicInt operator +(CyclicInt c, int n) {

@@ -43,16 +43,9 @@ namespace Torrivik.Game.Tests {
 		[Fact]
 		public void CancelledRebindIsUndone() {
 			using (GameRun run = new GameRun()) {
-				run.Press("UpArrow");
-				run.Press("UpArrow");
-				run.Press("X");
-				run.Press("X");
+				run.Press("UpArrow UpArrow X X");
 				run.Wait(10);
-				run.Press("Joystick1Button7");
-				for (int i = 0; i < 5; i++) {
-					run.Press("DownArrow");
-				}
-				run.Press("X");
+				run.Press("Joystick1Button7 DownArrow DownArrow DownArrow DownArrow DownArrow X");
 
 				run.Press("Joystick1Button7");
 				Assert.DoesNotContain("scene: stage_select", run.Output);
