@@ -90,7 +90,7 @@ public class EditNextController : MonoBehaviour {
 
     private void PackNexts() {
         foreach(Tetrimino next in nexts.ToArray()) {
-            if (nexts == null) {
+            if (next == null) {
                 nexts.Remove(next);
             }
         }

@@ -164,7 +164,7 @@ public class Field : MonoBehaviour {
 	/// differs from every piece colour.
 	/// </summary>
 	private void Regroup(bool[,] analyzed, int x, int y, Block.Color color, int tetriminoId) {
-		if(analyzed[y, x]) {
+		if(isOuter(x, y) || analyzed[y, x]) {
 			return;
 		}
 		if(this[y, x] == null) {
@@ -432,7 +432,7 @@ public class Field : MonoBehaviour {
 
 	private void AnalysisMass(List<Block> mass, bool[,] analyzed, int x, int y, int id) {
 		
-		if(analyzed[y, x]) {
+		if(isOuter(x, y) || analyzed[y, x]) {
 			return;
 		}
 		if(this[y, x] == null) {

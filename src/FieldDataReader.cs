@@ -271,7 +271,8 @@ namespace Torrivik.Game
 		}
 	
 		/// <summary>
-		/// Needs the [Block] section to be parsed first, since every id is checked against Blocks.
+		/// Returns false unless the [Block] section was parsed first, since every id is checked
+		/// against Blocks.
 		/// Each row must have 10 values. The grid is 22x12, which leaves a border of zeros.
 		/// </summary>
 		private bool ParseField(string text, FieldData fieldData)
@@ -293,7 +294,7 @@ namespace Torrivik.Game
 						return false;
 					}
 				
-					if (!fieldData.Blocks.ContainsKey(blockId)) {
+					if (fieldData.Blocks == null || !fieldData.Blocks.ContainsKey(blockId)) {
 						return false;
 					}
 				

@@ -63,6 +63,7 @@ namespace Torrivik.Game.Tests {
 		[InlineData("T:PURPLE", "X:PURPLE", false)] // [Next] unknown piece
 		[InlineData("1,1,0,0,0,0,0,0,0,0", "1,1,0,0,0,0,0,0,0", false)] // [Field] 9 values
 		[InlineData("1,1,0,0,0,0,0,0,0,0", "1,2,0,0,0,0,0,0,0,0", false)] // [Field] id 2 not in [Block]
+		[InlineData("[Block]\n0:NULL\n1:RED\n", "", false)] // [Field] with no [Block]
 		public void Reader_RejectsABrokenSection(string line, string changed, bool expected) {
 			File.WriteAllText(path, Stage.Replace(line, changed));
 			FieldData read;

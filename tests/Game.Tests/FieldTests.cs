@@ -94,6 +94,26 @@ namespace Torrivik.Game.Tests {
 		}
 
 		/// <summary>
+		/// Piece 1 locks on pillar 2 with its upper block in row 21, the grid's top; the mass and
+		/// colour walks stop there, and nothing moves.
+		/// </summary>
+		[Fact]
+		public void DropBlocks_WalksAPieceUpToTheTopRow() {
+			var rows = new string[20];
+			for (int i = 0; i < rows.Length; i++) {
+				rows[i] = i == 0 ? "1........." : "2.........";
+			}
+			Field field = builder.Load(rows, new Dictionary<int, Block.Color> { { 1, Block.Color.RED } }, true);
+			Block top = ((GameObject)Object.Instantiate(builder.BlockPf)).GetComponent<Block>();
+			top.TetriminoId = 1;
+			top.BlockColor = Block.Color.RED;
+			field[21, 1] = top;
+
+			Assert.True(field.DropBlocks());
+			Assert.Equal(1, field[21, 1].TetriminoId);
+		}
+
+		/// <summary>
 		/// In chain mode, touching blocks of one colour (1 and 2) join under one id; 4 touches them in
 		/// another colour and 3 has their colour but does not touch, so both keep theirs.
 		/// </summary>
