@@ -25,12 +25,12 @@ public class Field : MonoBehaviour {
 	/// </summary>
 	public Block this[int y, int x] {
 		get {
-			if(y < 0 || x < 0 || x > 11 || (y > 20 + 1 && (x == 0 || x == 11))) {
+			if(y < 0 || x < 0 || x > FIELD_WIDTH - 1 || (y > FIELD_HEIGHT - 1 && (x == 0 || x == FIELD_WIDTH - 1))) {
 				return dummyBlock;
 			}
 			// Inner columns above row 21 read as empty, so a piece can stick out above the grid
 			// and still count as unblocked.
-			if(y > 20 + 1) {
+			if(y > FIELD_HEIGHT - 1) {
 				return null;
 			}
 			return blocks[y, x];
@@ -61,14 +61,14 @@ public class Field : MonoBehaviour {
 				DestroyObject(blocks[y, x].gameObject);
 			}
 			if(y == 0 || x == 0 || x == FIELD_WIDTH - 1) {
-				var block = Instantiate(this.blockPf) as GameObject;
-				block.transform.parent = this.gameObject.transform;
-				var tripleState = block.GetComponent<Block>();
-				tripleState.MoveToGridPosition(x, y);
-				block.SetActive(false);
-				tripleState.TetriminoId = -1;
-				blocks[y, x] = tripleState;
-				tripleState.BlockColor = Block.Color.NULL;
+				var blockGo = Instantiate(this.blockPf) as GameObject;
+				blockGo.transform.parent = this.gameObject.transform;
+				var block = blockGo.GetComponent<Block>();
+				block.MoveToGridPosition(x, y);
+				blockGo.SetActive(false);
+				block.TetriminoId = -1;
+				blocks[y, x] = block;
+				block.BlockColor = Block.Color.NULL;
 			}
 			return true;
 		});
@@ -261,7 +261,7 @@ public class Field : MonoBehaviour {
 			}
 
 			foreach(var mass in cannotDropMasses) {
-				if(CanMassDrop2(mass[0].tetriminoId, cannotDropBlockCausess)) {
+				if(CanMassDropTogether(mass[0].tetriminoId, cannotDropBlockCausess)) {
 					dropBlocks.AddRange(mass);
 					isAllMassMoved = true;
 				}
@@ -341,7 +341,7 @@ public class Field : MonoBehaviour {
 	/// goal. In that case the whole loop falls together. Any blocker outside that cycle, such as
 	/// the floor id -1, stays in nodes and the result is false.
 	/// </summary>
-	private bool CanMassDrop2(int goal, IDictionary<int, HashSet<int>> cannotDropCausess) {
+	private bool CanMassDropTogether(int goal, IDictionary<int, HashSet<int>> cannotDropCausess) {
 
 		// 依存関係があった組のまとまりにゴールを含める
 		HashSet<int> relations = new HashSet<int>();
@@ -361,18 +361,18 @@ public class Field : MonoBehaviour {
 		}
 
 		// 依存されていて、relationsに依存しているノードを見つけていく
-		bool isAddRalational = true;
+		bool isAddRelational = true;
 		// Keeps moving nodes into relations while any node is blocked only by members of
 		// relations, until nothing changes.
-		while(isAddRalational) {
-			isAddRalational = false;
+		while(isAddRelational) {
+			isAddRelational = false;
 			var copyNodes = new HashSet<int>(nodes);
 
 			foreach(var id in copyNodes) {
 				if(cannotDropCausess.ContainsKey(id) && cannotDropCausess[id].Overlaps(relations)) {
 					nodes.Remove(id);
 					relations.Add(id);
-					isAddRalational = true;
+					isAddRelational = true;
 				}
 			}
 		}
@@ -390,8 +390,8 @@ public class Field : MonoBehaviour {
 		searched.Add(id);
 		if(cannotDropCausess.ContainsKey(id)) {
 			nodes.UnionWith(cannotDropCausess[id]);
-			foreach(var tmpId in cannotDropCausess[id]) {
-				SearchRelationalNodes(tmpId, searched, nodes, cannotDropCausess);
+			foreach(var causeId in cannotDropCausess[id]) {
+				SearchRelationalNodes(causeId, searched, nodes, cannotDropCausess);
 			}
 		}
 	}
@@ -473,7 +473,6 @@ public class Field : MonoBehaviour {
 
 		var ys = new List<int>();
 
-		vanishYs = new List<int>();
 		InnerVerticalLoop(delegate(int y) {
 			if(IsLineVanished(y)) {
 				ys.Add(y);
@@ -505,8 +504,7 @@ public class Field : MonoBehaviour {
 	public void VanishLines(List<int> vanishYs) {
 
 		// Transparent ghost blocks directly above or below a cleared cell are removed too.
-		foreach(var vy in vanishYs) {
-			int y = vy;
+		foreach(var y in vanishYs) {
 			InnerHorizontalLoop(delegate(int x) {
 				if(this[y, x] != null) {
 
@@ -577,7 +575,7 @@ public class Field : MonoBehaviour {
 	/// <summary>
 	/// The game is over if any block is left in the top row, row 21, after a lock.
 	/// </summary>
-	public bool isDead2() {
+	public bool IsBlockInTopRow() {
 		for(int j = 1; j < FIELD_WIDTH - 1; j++) {
 			if(this.blocks[FIELD_HEIGHT - 1, j] != null) {
 				return true;

@@ -498,7 +498,7 @@ public class FieldController : MonoBehaviour {
 				groundTotal = 0;
 				
 				// 出現位置にブロックが写っていないかどうかを判断し、死亡通知
-				if(field.isDead2()) {
+				if(field.IsBlockInTopRow()) {
 					state = STATE.FAIL;
 					return;
 				}
