@@ -38,7 +38,7 @@ namespace Torrivik.Game {
         /// </summary>
         private void SwitchMode() {
             GameMediator.StopAllMusic();
-            if (IsPrevewing ()) {
+            if (IsPreviewing ()) {
                 previewGO.SetActive(false);
                 editGO.SetActive(true);
                 
@@ -63,7 +63,7 @@ namespace Torrivik.Game {
             }
         }
 
-        private bool IsPrevewing() {
+        private bool IsPreviewing() {
             return previewGO.IsActive ();
         }
     }

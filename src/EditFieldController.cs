@@ -40,14 +40,12 @@ public class EditFieldController : MonoBehaviour {
         if (!IsMovable(dir)) {
             return;
         }
-        Point2D pos = cursor.Pos;
-        pos = IncrementPosToDir(pos, dir);
+        Point2D pos = IncrementPosToDir(cursor.Pos, dir);
         cursor.MoveToGridPosition(pos.x, pos.y);
     }
 
     private bool IsMovable(Direction4 dir) {
-        Point2D pos = cursor.Pos;
-        pos = IncrementPosToDir(pos, dir);
+        Point2D pos = IncrementPosToDir(cursor.Pos, dir);
         // The playable area is x 1..10 and y 1..20; row and column 0 and the outer edge stay
         // off-limits so neighbour lookups at x±1, y±1 never leave the 22x12 grid.
         if (pos.x <= 0 || pos.x >= 11 || pos.y <= 0 || pos.y >= 21) {
@@ -91,8 +89,7 @@ public class EditFieldController : MonoBehaviour {
         // chains are recomputed.
         if (cursor.Color == Block.Color.NULL) {
             if (block != null) {
-                Block overlapBlock = field[cursorPos.y, cursorPos.x];
-                DestroyObject(overlapBlock.gameObject);
+                DestroyObject(block.gameObject);
                 field[cursorPos.y, cursorPos.x] = null;
                 // tetriminoId を再計算
                 RegroupAll();
@@ -116,13 +113,13 @@ public class EditFieldController : MonoBehaviour {
             if (block.BlockColor == cursor.Color && cursor.Color != Block.Color.TRANSPARENT) {
                 //前回設置試行したブロックが孤立したままなら、回転し直す。
                 if (IsAlreadyIsolated(block) && chainAttemptDir == Direction4.NONE) {
-                    chainAttemptDir = RotateAttempDir(chainAttemptDir);
+                    chainAttemptDir = RotateAttemptDir(chainAttemptDir);
                 }
 
                 //接続試行しない場合
                 if (chainAttemptDir == Direction4.NONE) {
                     block.tetriminoId = tetriminoIdSequence.Next();
-                    chainAttemptDir = RotateAttempDir(chainAttemptDir);
+                    chainAttemptDir = RotateAttemptDir(chainAttemptDir);
                 } else {
                     // 接続試行
                     bool isNewId = true;
@@ -132,7 +129,7 @@ public class EditFieldController : MonoBehaviour {
                         Point2D attemptPos = IncrementPosToDir(cursorPos, chainAttemptDir);
                         Block attemptBlock = field[attemptPos.y, attemptPos.x];
 
-                        chainAttemptDir = RotateAttempDir(chainAttemptDir);
+                        chainAttemptDir = RotateAttemptDir(chainAttemptDir);
                         // Neighbours with a negative id are never joined.
                         if (attemptBlock == null || attemptBlock.tetriminoId < 0) {
                             continue;
@@ -151,13 +148,12 @@ public class EditFieldController : MonoBehaviour {
                     // again from UP.
                     if (isNewId) {
                         block.tetriminoId = tetriminoIdSequence.Next();
-                        chainAttemptDir = RotateAttempDir(chainAttemptDir);
+                        chainAttemptDir = RotateAttemptDir(chainAttemptDir);
                     }
                 }
             } else {
-                Block overlapBlock = field[cursorPos.y, cursorPos.x];
-                overlapBlock.BlockColor = cursor.Color;
-                overlapBlock.tetriminoId = tetriminoIdSequence.Next();
+                block.BlockColor = cursor.Color;
+                block.tetriminoId = tetriminoIdSequence.Next();
             }
         }
         // Regrouping runs after every edit so that each id marks exactly one connected area.
@@ -170,7 +166,7 @@ public class EditFieldController : MonoBehaviour {
     /// id, so two areas that became disconnected never share one.
     /// </summary>
     private void RegroupAll() {
-        bool[,] analyzed = new bool[22, 12];
+        bool[,] analyzed = new bool[Field.FIELD_HEIGHT, Field.FIELD_WIDTH];
         HashSet<int> idSet = new HashSet<int>();
         field.InnerLoop((x, y) => {
             if (analyzed[y, x]) {
@@ -252,7 +248,7 @@ public class EditFieldController : MonoBehaviour {
         while(dir != Direction4.NONE) {
             Point2D attemptPos = IncrementPosToDir(blockPos, dir);
             Block neighborBlock = field[attemptPos.y, attemptPos.x];
-            dir = RotateAttempDir(dir);
+            dir = RotateAttemptDir(dir);
             if (neighborBlock == null || neighborBlock.tetriminoId < 0) {
                 continue;
             }
@@ -271,7 +267,7 @@ public class EditFieldController : MonoBehaviour {
     /// Direction cycle used by the join attempts: NONE, UP, then turn left through LEFT and DOWN to
     /// RIGHT, then back to NONE.
     /// </summary>
-    private Direction4 RotateAttempDir(Direction4 dir) {
+    private Direction4 RotateAttemptDir(Direction4 dir) {
         if (dir == Direction4.RIGHT) {
             return Direction4.NONE;
         } else if (dir == Direction4.NONE) {
@@ -301,7 +297,7 @@ public class EditFieldController : MonoBehaviour {
         Dictionary<int, int> forPackIds = new Dictionary<int, int>();
         Dictionary<int, Block.Color> blocks = new Dictionary<int, Block.Color>();
         blocks.Add(0, Block.Color.NULL);
-        int[,] editField = new int[22, 12];
+        int[,] editField = new int[Field.FIELD_HEIGHT, Field.FIELD_WIDTH];
         field.InnerLoop((x, y) => {
             Block block = field[y, x];
             if (block == null) {

@@ -259,8 +259,8 @@ public class EditNextController : MonoBehaviour {
     public void Cancel() {
         operationController.Begin();
         cursor.SetActive(false);
-        upCursor.gameObject.SetActive(false);
-        downCursor.gameObject.SetActive(false);
+        upCursor.SetActive(false);
+        downCursor.SetActive(false);
     }
 
     /// <summary>
@@ -273,8 +273,7 @@ public class EditNextController : MonoBehaviour {
             if (next == null) {
                 continue;
             }
-            FieldDataReader.NextData data;
-            data = new FieldDataReader.NextData();
+            FieldDataReader.NextData data = new FieldDataReader.NextData();
             data.type = next.TetriminoType;
             data.color = next.GetColor();
             nextDatas.Add(data);

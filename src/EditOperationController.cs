@@ -99,9 +99,9 @@ public class EditOperationController : MonoBehaviour {
     }
 
     public void Move(Direction4 dir) {
-        OperationBtnObject neigghbor = selected.GetNeighbor(dir);
-        if (neigghbor != null) {
-            selected = selected.GetNeighbor(dir);
+        OperationBtnObject neighbor = selected.GetNeighbor(dir);
+        if (neighbor != null) {
+            selected = neighbor;
         } else {
             // At the edge of the row, up goes to the next-mode panel and down to the tool panel.
             if (dir == Direction4.UP) {

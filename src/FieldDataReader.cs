@@ -277,7 +277,7 @@ namespace Torrivik.Game
 		/// </summary>
 		private bool ParseField(string text, FieldData fieldData)
 		{
-			int[,] field = new int[22, 12];
+			int[,] field = new int[Field.FIELD_HEIGHT, Field.FIELD_WIDTH];
 			string[] lines = text.Split(new char[]{'\n'});
 		
 			for (int i = 0; i < lines.Length; i++) {

@@ -63,7 +63,7 @@ namespace Torrivik.Game {
 			if (neighbor != null) {
 				// The cursor moves to the selected item's local position, so the cursor and the
 				// items must share the same parent space.
-				selected = selected.GetNeighbor(dir);
+				selected = neighbor;
 
 				cursor.transform.localPosition = selected.transform.localPosition;
 			} else if (dir == Direction4.UP){
