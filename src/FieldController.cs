@@ -10,7 +10,7 @@ public class FieldController : MonoBehaviour {
 	public int gravity = 1;
 	/// <summary>
 	/// The piece locks after it has stayed grounded for more than this many seconds, counted with
-	/// gtrate in DoDroping.
+	/// groundRate in DoDroping.
 	/// </summary>
 	public const float GROUND_TIME = 1.5f;
 
@@ -361,7 +361,6 @@ public class FieldController : MonoBehaviour {
 			this.StartCoroutine("Idling", new IdlingArguments(2.0f, delegate() {
 				DestroyObject(readyGo);
 				GameMediator.PlaySound("start");
-				DestroyObject(readyGo);
 				state = STATE.WAIT_NEXT;
 
 				isPauseEnabled = true;
@@ -434,7 +433,7 @@ public class FieldController : MonoBehaviour {
 		DrawGhost();
 		
 		// テトリミノホールド
-		if((canHold && xyButton4.Button3.IsDown)) {
+		if(canHold && xyButton4.Button3.IsDown) {
 			holdTetrimino();
 			return;
 		}
@@ -449,12 +448,12 @@ public class FieldController : MonoBehaviour {
 			GameMediator.PlaySound("turn");
 		}
 
-		var tmpMPY = activeMino.Pos.y;
+		var minoY = activeMino.Pos.y;
 		
 		// 落下
 		// 下方向への動き
-		if(lastPos.y != tmpMPY) {
-			this.activeMinoY = tmpMPY;
+		if(lastPos.y != minoY) {
+			this.activeMinoY = minoY;
 		}
 		
 		float dropVelocity = this.gravity;
@@ -477,8 +476,8 @@ public class FieldController : MonoBehaviour {
 		// with gravity 1 at 60 fps, about 1/60 row is subtracted each frame, so the piece drops
 		// one row about every 60 frames.
 		activeMinoY -= Mathf.Lerp(0f, dropVelocity, Time.deltaTime);
-		tmpMPY = (int)Mathf.Ceil(activeMinoY);
-		int diff = activeMino.Pos.y - tmpMPY;
+		minoY = (int)Mathf.Ceil(activeMinoY);
+		int diff = activeMino.Pos.y - minoY;
 		for(int i = 0; i < diff; i++) {
 			if(activeMino.IsGround(field)) {
 				break;
@@ -506,15 +505,15 @@ public class FieldController : MonoBehaviour {
 			} else {
 				// Moving or rotating while grounded winds the lock timer back at three times real
 				// time. Holding Down speeds it up three times.
-				float gtrate = 1;
+				float groundRate = 1;
 
 				if(lastPos != activeMino.Pos) {
-					gtrate = -3;
+					groundRate = -3;
 				} else if(xyButton4.Down.IsActive) {
-					gtrate = 3;
+					groundRate = 3;
 				}
 
-				groundTotal += Time.deltaTime * gtrate;
+				groundTotal += Time.deltaTime * groundRate;
 				
 				activeMino.MoveToGridPosition(activeMino.Pos.x, activeMino.Pos.y);
 				activeMinoY = activeMino.Pos.y;

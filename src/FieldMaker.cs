@@ -23,8 +23,6 @@ namespace Torrivik.Game
 
 		public bool MakeFieldFromFile(string filePath, out FieldData data)
 		{
-			// This value is always replaced by the out argument of the read call below.
-			data = new FieldData ();
 			if (!reader.ReadFieldDataFromFile (filePath, out data)) {
 				return false;
 			}

@@ -78,14 +78,14 @@ namespace Torrivik.Game {
    base.DoUpdate();
 
    // スコア
-   scoreText.text = string.Format(fieldState.Score.ToString("00,000,000"));
+   scoreText.text = fieldState.Score.ToString("00,000,000");
    
    // ハイスコア
    long highScore = GetHighScore();
    if (highScore < fieldState.Score) {
     highScore = fieldState.Score;
    }
-   highScoreText.text = string.Format(highScore.ToString("00,000,000"));
+   highScoreText.text = highScore.ToString("00,000,000");
 
    //
    // タイムカウント
@@ -202,7 +202,6 @@ namespace Torrivik.Game {
                           new IdlingArguments(2, () =>  {
                            Object.DestroyObject(readyObj);
                            GameMediator.PlaySound("start");
-                           Object.DestroyObject(readyObj);
                            state = STATE.WAIT_NEXT;
                            isPauseEnabled = true;
                            // The countdown starts only here, after READY.

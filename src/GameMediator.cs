@@ -77,7 +77,7 @@ namespace Torrivik.Game
 
 			// The clip and the loop flag are updated even when playback continues below.
 			audioSource.clip = clip;
-			audioSource.loop = ((int)options & (int)PlayMusicOptions.Loop) > 0;
+			audioSource.loop = (options & PlayMusicOptions.Loop) != 0;
 			// A source that is already playing keeps going unless Restart is passed.
 			if (audioSource.isPlaying && ((options & PlayMusicOptions.Restart) == 0)) {
 				return;

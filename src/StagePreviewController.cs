@@ -123,13 +123,13 @@ namespace Torrivik.Game {
 		}
 
 		protected override void DoClear() {
-			base.isPauseEnabled = false;
+			isPauseEnabled = false;
 			// Shows the mark after 1 second and the menu 2 seconds after that. State is set to
 			// IDLING straight away so the field stops running meanwhile.
-			base.StartCoroutine("Idling", new IdlingArguments(1f, () => {
+			StartCoroutine("Idling", new IdlingArguments(1f, () => {
 				correctMark.SetActive(true);
 				GameMediator.PlaySound("correct");
-				base.StartCoroutine("Idling", new IdlingArguments(2f, () => {
+				StartCoroutine("Idling", new IdlingArguments(2f, () => {
 					menu.gameObject.SetActive(true);
 					menu.Reset();
 				}));
@@ -138,12 +138,12 @@ namespace Torrivik.Game {
 		}
 
 		protected override void DoFail() {
-			base.isPauseEnabled = false;
+			isPauseEnabled = false;
 			IsGameOver = true;
-			base.StartCoroutine("Idling", new IdlingArguments(1f, () => {
+			StartCoroutine("Idling", new IdlingArguments(1f, () => {
 				incorrectMark.SetActive(true);
 				GameMediator.PlaySound("incorrect");
-				base.StartCoroutine("Idling", new IdlingArguments(2f, () => {
+				StartCoroutine("Idling", new IdlingArguments(2f, () => {
 					menu.gameObject.SetActive(true);
 					menu.Reset();
 					// Unlike a clear, a failure returns to WAIT_START once the menu is showing.
