@@ -60,16 +60,16 @@ namespace Torrivik.Game {
             // Positions are recomputed from list order so every piece slides up one slot after the
             // removal.
             for(int i = 0; i < nexts.Count; i++) {
-                Tetrimino trim = nexts[i];
-                if (trim == null) {
+                Tetrimino mino = nexts[i];
+                if (mino == null) {
                     continue;
                 }
                 
-                trim.MoveToNextPosition(i);
+                mino.MoveToNextPosition(i);
                 if (i < NEXT_NUM) {
-                    trim.gameObject.SetActive(true);
+                    mino.gameObject.SetActive(true);
                 } else {
-                    trim.gameObject.SetActive(false);
+                    mino.gameObject.SetActive(false);
                 }
             }
             

@@ -45,7 +45,7 @@ namespace Torrivik.Game {
             ColorNum = 7;
         }
         
-        private void remakeMimos() {
+        private void remakeMinos() {
             minos = new List<GameObject>(tetriminoPfs);
         }
 
@@ -55,8 +55,7 @@ namespace Torrivik.Game {
             // negative, so nothing is dropped.
             int count = COLORS.Length - colorNum;
             for(int i = 0; i < count; i++) {
-                int n = cs.Count;
-                int index = rand.Next(n);
+                int index = rand.Next(cs.Count);
                 cs.Remove(cs[index]);
             }
             validColors = cs.ToArray();
@@ -78,12 +77,10 @@ namespace Torrivik.Game {
             // Refills the bag when it is empty. With 7 prefabs, a cycle of 7 draws yields each
             // prefab exactly once.
             if (minos.Count == 0) {
-                remakeMimos();
+                remakeMinos();
             }
             
-            int count = minos.Count;
-            int num = rand.Next (count);
-            GameObject p = minos[num];
+            GameObject p = minos[rand.Next (minos.Count)];
             GameObject go = Instantiate(p) as GameObject;
             Tetrimino mino = go.GetComponent<Tetrimino> ();
             mino.SetColor(NextColor(mino));
@@ -148,7 +145,7 @@ namespace Torrivik.Game {
         }
 
         public void Reset() {
-            remakeMimos();
+            remakeMinos();
             remakeColors();
         }
         

@@ -34,9 +34,9 @@ public class NextModeController : MonoBehaviour {
     }
 
     void Update() {
-        if ((int)selectedIndex == (int)NextGenerator.NextMode.NORMAL) {
+        if (selectedIndex == (int)NextGenerator.NextMode.NORMAL) {
             text.text = "追加ネクストあり";
-        } else if ((int)selectedIndex == (int)NextGenerator.NextMode.EDIT_ONLY) {
+        } else if (selectedIndex == (int)NextGenerator.NextMode.EDIT_ONLY) {
             text.text = "追加ネクストなし";
         }
 

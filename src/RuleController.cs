@@ -48,26 +48,25 @@ namespace Torrivik.Game {
 			leftCursor = transform.FindChild("TriangleLeft").gameObject;
 			rightCursor = transform.FindChild("TriangleRight").gameObject;
 
-			// Wraps over every ClearRule.RuleEnum value, so the indices 0..4 compared in Update
-			// must follow the enum order.
+			// Wraps over every ClearRule.RuleEnum value, so the index casts straight to the enum.
 			selectedIndex = new CyclicInt(0, Enum.GetValues(typeof(ClearRule.RuleEnum)).Length - 1, 0);
 			n = new CyclicInt(0);
 		}
 
 		// Update is called once per frame
 		void Update() {
-			// Rule index 0 has no parameter; indices 1-3 show n as a count, and 4 shows the colour
-			// block in front of the text.
-			if (selectedIndex == 0) {
+			// FORBID_ALL_CLEAR has no parameter; the next three show n as a count, and CLEAR_ALL_C
+			// shows the colour block in front of the text.
+			if (selectedIndex == (int)ClearRule.RuleEnum.FORBID_ALL_CLEAR) {
 				ruleText.text = "全消しすべし";
-			} else if (selectedIndex == 1) {
-				ruleText.text = (int) n + "連鎖以上すべし";
-			} else if (selectedIndex == 2) {
+			} else if (selectedIndex == (int)ClearRule.RuleEnum.CHAIN_GE_N) {
+				ruleText.text = n + "連鎖以上すべし";
+			} else if (selectedIndex == (int)ClearRule.RuleEnum.CLEAR_LINE_GE_N_AT_ONE_TIME) {
 				ruleText.text = n + "ライン以上一度に消すべし";
-			} else if (selectedIndex == 3) {
+			} else if (selectedIndex == (int)ClearRule.RuleEnum.CLEAR_COLOR_GE_N_AT_ONE_TIME) {
 				ruleText.text = n + "色以上一度に消すべし";
-			} else if (selectedIndex == 4) {
-				ruleText.text = "　　" + "を全て消すべし";
+			} else if (selectedIndex == (int)ClearRule.RuleEnum.CLEAR_ALL_C) {
+				ruleText.text = "　　を全て消すべし";
 				// Keeps the preview block in step with n, and CreateRule reads the colour back
 				// from this block, so a saved rule uses whatever it shows.
 				colorBlock.BlockColor = COLOR_SET[n];
@@ -115,7 +114,7 @@ namespace Torrivik.Game {
 					// Other directions return before the colour block visibility update below.
 					return;
 				}
-				if (selectedIndex == 4) {
+				if (selectedIndex == (int)ClearRule.RuleEnum.CLEAR_ALL_C) {
 					colorBlock.gameObject.SetActive(true);
 				} else {
 					colorBlock.gameObject.SetActive(false);

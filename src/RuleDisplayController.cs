@@ -49,7 +49,7 @@ namespace Torrivik.Game {
             if (selectedIndex == (int)ClearRule.RuleEnum.FORBID_ALL_CLEAR) {
                 ruleText.text = "全消しすべし";
             } else if (selectedIndex == (int)ClearRule.RuleEnum.CHAIN_GE_N) {
-                ruleText.text = (int)n + "連鎖以上すべし";
+                ruleText.text = n + "連鎖以上すべし";
             } else if (selectedIndex == (int)ClearRule.RuleEnum.CLEAR_LINE_GE_N_AT_ONE_TIME) {
                 ruleText.text = n + "ライン以上一度に消すべし";
             } else if (selectedIndex == (int)ClearRule.RuleEnum.CLEAR_COLOR_GE_N_AT_ONE_TIME) {
